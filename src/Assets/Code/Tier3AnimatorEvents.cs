@@ -1,0 +1,15 @@
+using UnityEngine;
+using TMPro;
+
+public class Tier3AnimatorEvents : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
