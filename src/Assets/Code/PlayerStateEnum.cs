@@ -1,0 +1,6 @@
+public enum PlayerStateEnum
+{
+    First,
+    Second,
+    Third
+}

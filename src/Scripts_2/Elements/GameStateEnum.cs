@@ -1,0 +1,5 @@
+public enum GameStateEnum
+{
+    MainMenu,
+    Game
+}
