@@ -103,12 +103,12 @@ public class Host
     private static void Show(GameObject go)
     {
         Console.WriteLine($"{go.name}: active {go.activeSelf}, position {go.transform.position}, rotation {go.transform.rotation}, parent {go.transform.parent?.name ?? "none"}, tag {go.tag}");
-        foreach (Component c in go.GetComponents<Component>().Skip(1))
+        foreach (Component c in go.GetComponents<Component>())
         {
             Console.WriteLine($"  {c.GetType().Name}{(c is Behaviour { enabled: false } ? " (disabled)" : "")}");
             for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
-                foreach (FieldInfo f in t.GetFields(Fields).Concat(t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly)))
+                foreach (FieldInfo f in t.GetFields(t.Namespace == null ? Fields : Fields & ~BindingFlags.NonPublic).Concat(t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly)))
                 {
                     Console.WriteLine($"    {f.Name.Replace(">k__BackingField", "").TrimStart('<')}: {Format(f.GetValue(f.IsStatic ? null : c))}");
                 }
@@ -124,7 +124,7 @@ public class Host
         UnityEngine.Object o => o ? o.name : "null",
         string s => s,
         IEnumerable items => "[" + string.Join(", ", items.Cast<object>().Select(Format)) + "]",
-        _ when value.ToString() == value.GetType().ToString() =>
+        _ when value.GetType().IsValueType && value.ToString() == value.GetType().ToString() =>
             "{" + string.Join(", ", value.GetType().GetFields(Fields).Select(f => f.Name + " " + Format(f.GetValue(value)))) + "}",
         _ => value.ToString()
     };

@@ -10,13 +10,12 @@ using UnityEngine.InputSystem;
 
 public static class Level
 {
-    public static readonly InputAction Move = new InputAction("Move");
-    public static readonly InputAction Jump = new InputAction("Jump");
-    public static readonly InputAction Attack = new InputAction("Attack");
+    public static InputAction Move, Jump, Attack;
 
     public static void Build()
     {
         World.Reset();
+        (Move, Jump, Attack) = (new InputAction("Move"), new InputAction("Jump"), new InputAction("Attack"));
         Make("Ground").AddComponent<BoxCollider>().Set("center", new Vector3(0, -0.5f, 0), "size", new Vector3(200, 1, 200));
         GameObject cam = Make("Main Camera", new Vector3(0, 3, -8), null, "MainCamera");
         cam.AddComponent<Camera>();
@@ -104,7 +103,7 @@ public static class Level
         Bottle(Make("Bottle1", new Vector3(3, 0, 6)), null);
         Bottle(Make("Bottle2", new Vector3(-3, 0, 6)), fan2);
         Fan(Make("Fan1", new Vector3(8, 0, 8)), true);
-        GameObject crate = Make("Crate", new Vector3(6, 0, -2), null, "Dynamic");
+        GameObject crate = Make("Crate", new Vector3(8, 0, 5), null, "Dynamic");
         crate.AddComponent<Rigidbody>();
         crate.AddComponent<BoxCollider>().Set("center", new Vector3(0, 0.5f, 0));
         Platform();
@@ -155,18 +154,18 @@ public static class Level
     private static Fan Fan(GameObject fan, bool active)
     {
         fan.AddComponent<BoxCollider>().Set("isTrigger", true, "center", new Vector3(0, 2.5f, 0), "size", new Vector3(2, 5, 2));
-        Make("Particles", default, fan, active: active).AddComponent<ParticleSystem>();
-        return fan.AddComponent<Fan>().Set("active", active, "fanStrength", 10f);
+        Make(fan.name + "Particles", default, fan, active: active).AddComponent<ParticleSystem>();
+        return fan.AddComponent<Fan>().Set("active", active, "fanStrength", 30f);
     }
 
     private static void Platform()
     {
-        GameObject platform = Make("Platform", new Vector3(10, 1, 0));
+        GameObject platform = Make("Platform", new Vector3(10, 0.5f, 0));
         platform.AddComponent<BoxCollider>().Set("center", new Vector3(0, -0.25f, 0), "size", new Vector3(3, 0.5f, 3));
         Type waypoint = typeof(MovingPlatform).GetNestedType("Waypoint", BindingFlags.NonPublic);
         Array waypoints = Array.CreateInstance(waypoint, 2);
-        waypoints.SetValue(Nested<MovingPlatform>("Waypoint", "transform", Make("PlatformA", new Vector3(10, 1, 0)).transform, "waitTime", 1f), 0);
-        waypoints.SetValue(Nested<MovingPlatform>("Waypoint", "transform", Make("PlatformB", new Vector3(10, 1, 6)).transform, "waitTime", 1f), 1);
+        waypoints.SetValue(Nested<MovingPlatform>("Waypoint", "transform", Make("PlatformA", new Vector3(10, 0.5f, 0)).transform, "waitTime", 1f), 0);
+        waypoints.SetValue(Nested<MovingPlatform>("Waypoint", "transform", Make("PlatformB", new Vector3(10, 0.5f, 6)).transform, "waitTime", 1f), 1);
         platform.AddComponent<MovingPlatform>().Set("platformSpeed", 2f, "waypoints", waypoints);
     }
 

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,10 +14,24 @@ public abstract class Play
 
     protected void Do(params string[] lines) => lines.ToList().ForEach(host.Do);
 
+    protected void Started() => Do("click start", "wait 4.1");
+
+    protected string Logged(params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Do(lines);
+        Console.SetOut(console);
+        return log.ToString();
+    }
+
     protected static GameObject Find(string name) => Level.Find(name);
 
     protected static T Get<T>(string name) => Find(name).GetComponent<T>();
 
-    protected static object Field(Object target, string name) =>
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+    protected static object Field(object target, string name) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
+    protected static Vector3 Velocity(string name) => Get<Rigidbody>(name).linearVelocity;
 }

@@ -134,7 +134,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        private static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
+        internal static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
 
         public static bool GetKeyDown(KeyCode key) => downFrame.TryGetValue(key, out int f) && f == Time.frameCount;
 

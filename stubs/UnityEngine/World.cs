@@ -23,6 +23,7 @@ namespace UnityEngine
             routines.Clear();
             timers.Clear();
             Physics.contacts.Clear();
+            Input.downFrame.Clear();
             PrimeTween.Sequence.running.Clear();
             playing = false;
             Time.frameCount = 0;

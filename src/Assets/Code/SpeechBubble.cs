@@ -100,7 +100,7 @@ public class SpeechBubble : MonoBehaviour
 
         }
         audioSource?.Stop();
-        sentencesQueue.Dequeue();
+        sentencesQueue.TryDequeue(out _);
         
         yield return new WaitForSeconds(fadeoutDelay);
         

@@ -90,7 +90,7 @@ public class WtchText : MonoBehaviour
             yield return new WaitForSeconds(letterDelay);
 
         }
-        sentencesQueue.Dequeue();
+        sentencesQueue.TryDequeue(out _);
         
         yield return new WaitForSeconds(fadeoutDelay);
         
