@@ -145,8 +145,8 @@ public static class Level
         bottle.tag = "Breakable";
         bottle.AddComponent<BoxCollider>().Set("center", new Vector3(0, 0.5f, 0));
         GameObject broken = Make(bottle.name + "Broken", default, bottle, active: false);
-        Make("Piece1", default, broken);
-        Make("Piece2", default, broken);
+        Make(bottle.name + "Piece1", default, broken);
+        Make(bottle.name + "Piece2", default, broken);
         bottle.AddComponent<Breakable>().Set("brokenVersion", broken, "activateFan", fan);
         bottle.GetComponent<Rigidbody>().mass = 3;
     }

@@ -19,6 +19,11 @@ namespace UnityEngine
         // Host: an empty world, as before a scene loads.
         public static void Reset()
         {
+            foreach (GameObject g in Objects)
+            {
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+            }
             Objects.Clear();
             routines.Clear();
             timers.Clear();
