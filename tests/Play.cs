@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,9 +28,6 @@ public abstract class Play
     protected static GameObject Find(string name) => Level.Find(name);
 
     protected static T Get<T>(string name) => Find(name).GetComponent<T>();
-
-    protected static object Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
     protected static Vector3 Velocity(string name) => Get<Rigidbody>(name).linearVelocity;
 }

@@ -19,12 +19,7 @@ namespace UnityEngine
         // Host: an empty world, as before a scene loads.
         public static void Reset()
         {
-            foreach (GameObject g in Objects)
-            {
-                g.destroyed = true;
-                g.components.ForEach(c => c.destroyed = true);
-            }
-            Objects.Clear();
+            Objects.ToList().ForEach(Forget);
             routines.Clear();
             timers.Clear();
             Physics.contacts.Clear();
@@ -206,12 +201,17 @@ namespace UnityEngine
                 Switch(g, false);
             }
             g.transform.SetParent(null);
-            foreach (GameObject o in g.GetComponentsInChildren<Transform>(true).Select(x => x.gameObject))
+            foreach (Transform child in g.GetComponentsInChildren<Transform>(true))
             {
-                o.destroyed = true;
-                o.components.ForEach(x => x.destroyed = true);
-                Objects.Remove(o);
+                Forget(child.gameObject);
             }
+        }
+
+        private static void Forget(GameObject g)
+        {
+            g.destroyed = true;
+            g.components.ForEach(c => c.destroyed = true);
+            Objects.Remove(g);
         }
 
         // A copy of the object and its children; references inside the original point inside the copy.
