@@ -1,7 +1,6 @@
 // Unity's part: the level that the scene would hold, built in code on the engine stand-in.
 using System;
 using System.Reflection;
-using PrimeTween;
 using TMPro;
 using Unity.Cinemachine;
 using UnityEngine;
