@@ -96,8 +96,8 @@ namespace UnityEngine
             return false;
         }
 
-        private static IEnumerable<BoxCollider> Boxes() => World.Objects.Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.GetComponents<BoxCollider>()).Where(b => b.enabled && !b.isTrigger);
+        private static IEnumerable<BoxCollider> Boxes() =>
+            Object.FindObjectsByType<BoxCollider>(FindObjectsSortMode.None).Where(b => b.enabled && !b.isTrigger);
 
         private static void Bounds(Collider c, out Vector3 min, out Vector3 max)
         {
@@ -111,7 +111,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody rb in World.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToList())
+            foreach (Rigidbody rb in Object.FindObjectsByType<Rigidbody>(FindObjectsSortMode.None))
             {
                 if (rb.isKinematic) continue;
                 rb.linearVelocity += gravity * Time.fixedDeltaTime;
