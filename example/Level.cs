@@ -74,8 +74,8 @@ public static class Level
             typeof(PlayerStateManager).GetField(t).SetValue(state, Make(t, default, player).AddComponent<ParticleSystem>());
         }
         player.AddComponent<PlayerMovement>().Set("moveAction", InputActionReference.Create(Move), "jumpAction", InputActionReference.Create(Jump),
-            "attackAction", InputActionReference.Create(Attack), "tier1Settings", Settings(3, 5, 600, 100), "tier2Settings", Settings(5, 7, 1000, 120),
-            "tier3Settings", Settings(10, 4, 1500, 80));
+            "attackAction", InputActionReference.Create(Attack), "tier1Settings", Settings(3, 8, 600, 100), "tier2Settings", Settings(5, 14, 1000, 120),
+            "tier3Settings", Settings(10, 15, 1500, 80));
         player.AddComponent<PlayerBubbleAttack>().Set("attackAction", InputActionReference.Create(Attack), "animator", Find("Tier2").GetComponent<Animator>(),
             "pivot", pivot.transform, "audioSource", pivot.GetComponent<AudioSource>());
         player.AddComponent<PlayerMeleeAttack>().Set("attackAction", InputActionReference.Create(Attack), "animator", Find("Tier3").GetComponent<Animator>());

@@ -52,6 +52,11 @@ public class CombatTests : Play
         Assert.Equal(2, Get<Pool>("Pool").pooledItems.Count);
         Shoot();
         Assert.Equal(3, Get<Pool>("Pool").pooledItems.Count);
+        Get<Pool>("Pool").items[0].expandable = false;
+        Transform last = Get<Pool>("Pool").pooledItems[2].transform;
+        Vector3 size = last.localScale;
+        Do("press attack", "wait 0.5");
+        Assert.Equal(size, last.localScale);
     }
 
     [Fact]
@@ -85,6 +90,8 @@ public class CombatTests : Play
         Assert.Null(Find("Bottle1"));
         Do("wait 0.8");
         Assert.False(Get<Collider>("LeftArm").enabled);
+        Do("press attack", "wait 0.5", "press attack", "wait 0.4");
+        Assert.True(Get<Collider>("LeftArm").enabled);
         Find("Crate").tag = "Breakable";
         Assert.Contains("Breakable component not found", Logged("touch RightArm Crate", "press attack", "wait 0.1"));
     }

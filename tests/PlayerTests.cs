@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,9 @@ public class PlayerTests : Play
         float speed = Velocity("Player").magnitude;
         Do("move 0 0", "wait 1");
         Assert.True(Velocity("Player").magnitude < speed);
+        Get<Rigidbody>("Player").linearVelocity = new Vector3(0, 0, 20);
+        Do("move 0 1", "wait 0.1");
+        Assert.True(Velocity("Player").magnitude < 20 * MathF.Pow(0.99f, 4));
     }
 
     [Fact]

@@ -118,6 +118,8 @@ namespace UnityEngine
         public const float Rad2Deg = 180 / MathF.PI;
 
         public static float Clamp(float value, float min, float max) => MathF.Min(MathF.Max(value, min), max);
+        public static float Max(float a, float b) => MathF.Max(a, b);
+        public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);

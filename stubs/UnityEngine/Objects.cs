@@ -124,12 +124,11 @@ namespace UnityEngine
         // direction 0: this object; 1: it and its children; -1: it and its parents.
         internal IEnumerable<Component> Search(Type type, int direction, bool includeInactive)
         {
-            IEnumerable<GameObject> where = direction == 0 ? new[] { this } : direction > 0 ? Tree(includeInactive) : Parents();
+            IEnumerable<GameObject> where = direction == 0 ? new[] { this } : direction > 0 ? Tree().Where(g => includeInactive || g.activeInHierarchy) : Parents();
             return where.SelectMany(g => g.components.ToList()).Where(type.IsInstanceOfType);
         }
 
-        private IEnumerable<GameObject> Tree(bool includeInactive) => new[] { this }.Concat(transform.children
-            .Where(c => includeInactive || c.gameObject.active).SelectMany(c => c.gameObject.Tree(includeInactive)));
+        private IEnumerable<GameObject> Tree() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
 
         private IEnumerable<GameObject> Parents()
         {

@@ -157,7 +157,7 @@ public class PlayerMovement : MonoBehaviour
 
         float maxSpeedSqr = maxSpeed * maxSpeed - xzVelocity.sqrMagnitude;
 
-        finalVelocity = Vector3.ClampMagnitude(finalVelocity, maxSpeedSqr);
+        finalVelocity = Vector3.ClampMagnitude(finalVelocity, Mathf.Sqrt(Mathf.Max(0f, maxSpeedSqr)));
 
         rb.AddForce(finalVelocity, ForceMode.Force);
         

@@ -68,15 +68,15 @@ public class PlayerBubbleAttack : MonoBehaviour
     {
         if(GameManager.GameState != GameStateEnum.Game)
             return;
-        audioSource.Play();
-        this.isCharging = true;
-        this.chargeProgress = 0.0f;
-        attackAnimation.Execute(animator, true);
 
         // spawn a bubble projectile and start charging, it should also start with scale 0 until charged
         GameObject instance = Pool.singleton.Get("BubbleProjectile");
 
         if(!instance) return;
+        audioSource.Play();
+        this.isCharging = true;
+        this.chargeProgress = 0.0f;
+        attackAnimation.Execute(animator, true);
         instance.transform.position = pivot.position;
         instance.transform.rotation = pivot.localRotation;
         instance.transform.SetParent(transform);

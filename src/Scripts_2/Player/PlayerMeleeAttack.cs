@@ -81,6 +81,7 @@ public class PlayerMeleeAttack : MonoBehaviour
 
     private void ActivateArmAttackColliders()
     {
+        StopAllCoroutines();
         foreach (ArmAttack armAttack in armAttacks)
         {
             Collider armAttackCollider = armAttack.GetComponent<Collider>();

@@ -32,7 +32,7 @@ public class Breakable : MonoBehaviour
 
         float totalMass = originalRigidbody.mass;
 
-        Transform[] children = obj.GetComponentsInChildren<Transform>();
+        Transform[] children = obj.GetComponentsInChildren<Transform>(true);
         int numberOfChildren = children.Length;
 
         if (numberOfChildren == 0)
