@@ -147,29 +147,29 @@ public class SpeechBubble : MonoBehaviour
         // method solo per cast. in unity puoi avere una reference con il tipo tranform di un oggettom ma se dietro c'è un rect transfomr anzichè un normal transfomr 
         // allora c'è differenza nel comportamento durante i calcoli. quindi per piacere del compilatore facciamo un cast di ciò
 
-                { RectTransform rect = (RectTransform)transform; 
-                // il method pivot permette di offsettare la final position di un rect, in  relazione alla sua posizione originale
-                // è come dire che rect può spawnare a destra del suo center al punto 0.25, 0.75 del suo "rect"
-                // vogliamo aggiustare il pivot alla witch
-                if (totaldistxleft <= totaldistxright && totaldistxleft <= totaldistytop && totaldistxleft <= totaldistybottom)
-                {
-                    rect.pivot = new Vector2(0, witchScreenPosRelative.y);
-                    transform.position = new Vector3(0 + padding.x, screenPos.y + Mathf.Lerp(padding.y, -padding.y, witchScreenPosRelative.y), 0);
-                }
-                else if (totaldistxright <= totaldistxleft && totaldistxright <= totaldistytop && totaldistxright <= totaldistybottom)
-                {
-                    rect.pivot = new Vector2(1, witchScreenPosRelative.y);
-                    transform.position = new Vector3(screenWidth - padding.z, screenPos.y + Mathf.Lerp(padding.y, -padding.y, witchScreenPosRelative.y), 0);
-                }
-                else if (totaldistytop <= totaldistxleft && totaldistytop <= totaldistxright && totaldistytop <= totaldistybottom)
-                {
-                    rect.pivot = new Vector2(witchScreenPosRelative.x, 1);
-                    transform.position = new Vector3(screenPos.x + Mathf.Lerp(padding.x, -padding.x, witchScreenPosRelative.x), screenHeight - padding.w, 0);
-                }
-                else
-                {
-                    rect.pivot = new Vector2(witchScreenPosRelative.x, 0);
-                    transform.position = new Vector3(screenPos.x + Mathf.Lerp(padding.x + 20f, -padding.x, witchScreenPosRelative.x), 0 + padding.y, 0);
-                } }
+        RectTransform rect = (RectTransform)transform;
+        // il method pivot permette di offsettare la final position di un rect, in  relazione alla sua posizione originale
+        // è come dire che rect può spawnare a destra del suo center al punto 0.25, 0.75 del suo "rect"
+        // vogliamo aggiustare il pivot alla witch
+        if (totaldistxleft <= totaldistxright && totaldistxleft <= totaldistytop && totaldistxleft <= totaldistybottom)
+        {
+            rect.pivot = new Vector2(0, witchScreenPosRelative.y);
+            transform.position = new Vector3(0 + padding.x, screenPos.y + Mathf.Lerp(padding.y, -padding.y, witchScreenPosRelative.y), 0);
+        }
+        else if (totaldistxright <= totaldistxleft && totaldistxright <= totaldistytop && totaldistxright <= totaldistybottom)
+        {
+            rect.pivot = new Vector2(1, witchScreenPosRelative.y);
+            transform.position = new Vector3(screenWidth - padding.z, screenPos.y + Mathf.Lerp(padding.y, -padding.y, witchScreenPosRelative.y), 0);
+        }
+        else if (totaldistytop <= totaldistxleft && totaldistytop <= totaldistxright && totaldistytop <= totaldistybottom)
+        {
+            rect.pivot = new Vector2(witchScreenPosRelative.x, 1);
+            transform.position = new Vector3(screenPos.x + Mathf.Lerp(padding.x, -padding.x, witchScreenPosRelative.x), screenHeight - padding.w, 0);
+        }
+        else
+        {
+            rect.pivot = new Vector2(witchScreenPosRelative.x, 0);
+            transform.position = new Vector3(screenPos.x + Mathf.Lerp(padding.x + 20f, -padding.x, witchScreenPosRelative.x), 0 + padding.y, 0);
+        }
     }
 }

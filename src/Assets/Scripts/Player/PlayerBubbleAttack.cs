@@ -31,7 +31,7 @@ public class PlayerBubbleAttack : MonoBehaviour
     }
     private void OnEnable()
     {
-        attackAction.action.performed += StarChargingAttack;
+        attackAction.action.performed += StartChargingAttack;
         attackAction.action.canceled += ShootBubble;
     }
     private void OnDisable()
@@ -40,7 +40,7 @@ public class PlayerBubbleAttack : MonoBehaviour
         {
             ShootBubble(new InputAction.CallbackContext());
         }
-        attackAction.action.performed -= StarChargingAttack;
+        attackAction.action.performed -= StartChargingAttack;
         attackAction.action.canceled -= ShootBubble;
     }
     void Start()
@@ -64,7 +64,7 @@ public class PlayerBubbleAttack : MonoBehaviour
     {
         enabled = state == PlayerStateEnum.Second;
     }
-    private void StarChargingAttack(InputAction.CallbackContext _)
+    private void StartChargingAttack(InputAction.CallbackContext _)
     {
         if(GameManager.GameState != GameStateEnum.Game)
             return;
